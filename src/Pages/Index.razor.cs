@@ -570,22 +570,23 @@ namespace PTCGP.Pages
 
             MainLayout.GridSizeChanged -= UpdateGridSize;
         }
-        private void SelectAll()
+        private async void SelectAll()
         {
             foreach (var card in Cards)
             {
                 card.IsOwned = true;
             }
-            // Selecting all is not saved to localStorage here. Only a single toggle saves.
             StateHasChanged(); // Re-render the component
+            await SaveCardStateToLocalStorage(); // Save updated state
         }
-        private void DeselectAll()
+        private async void DeselectAll()
         {
             foreach (var card in Cards)
             {
                 card.IsOwned = false;
             }
             StateHasChanged(); // Re-render the component
+            await SaveCardStateToLocalStorage(); // Save updated state
         }
 
         private async void ToggleCardOwnership(Card card)
