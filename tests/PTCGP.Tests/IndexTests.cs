@@ -140,12 +140,10 @@ namespace PTCGP.Tests
         public void MissingCardsAreListedAndHidden()
         {
             Start();
-            Click("Select All");
-            ClickCard(284);
             Click("Calculate");
-            Assert.Null(Layout.FindAll("button").FirstOrDefault(button => button.TextContent == "Show Missing Mewtwo Cards"));
             Click("Show Missing Shared Cards");
-            Assert.Equal("[284] Charizard ex ♛", Layout.Find("li").TextContent);
+            Assert.Equal(46, Layout.FindAll("li").Count);
+            Assert.Contains(Layout.FindAll("li"), item => item.TextContent == "[284] Charizard ex ♛");
             Click("Hide Missing Shared Cards");
             Assert.Empty(Layout.FindAll("li"));
         }
@@ -167,6 +165,7 @@ namespace PTCGP.Tests
             ClickCard(284);
             Click("Calculate");
             Assert.Contains("Mewtwo Pack0.07% chance to open a new card", Text());
+            Assert.DoesNotContain("Show Missing Mewtwo Cards", Text());
             Click("Switch to best pack for Kanto cards");
             Assert.Contains("Congratulations, you own all the Kanto cards!", Text());
         }
