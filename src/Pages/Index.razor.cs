@@ -566,6 +566,8 @@ namespace PTCGP.Pages
         // Unsubscribe from the layout events
         public void Dispose()
         {
+            MainLayout.SelectAllTriggered -= SelectAll;
+            MainLayout.DeselectAllTriggered -= DeselectAll;
             MainLayout.CalculatePacksTriggered -= CalculatePacks;
 
             MainLayout.GridSizeChanged -= UpdateGridSize;
