@@ -129,7 +129,7 @@ namespace PTCGP.Pages
             int diamondCards = 0;
             int starCards = 0;
 
-            var unownedByPackMew = new Dictionary<string, Dictionary<string, int>>
+            var unownedByPack = new Dictionary<string, Dictionary<string, int>>
             {   
                 { "Mewtwo", new Dictionary<string, int>() },
                 { "Pikachu", new Dictionary<string, int>() },
@@ -170,42 +170,42 @@ namespace PTCGP.Pages
                     if (cardData.Pack == "Mewtwo")
                     {
                         mewtwoCards ++;
-                        if (!unownedByPackMew["Mewtwo"].ContainsKey(cardData.Rarity))
+                        if (!unownedByPack["Mewtwo"].ContainsKey(cardData.Rarity))
                         {
-                            unownedByPackMew["Mewtwo"][cardData.Rarity] = 0;
+                            unownedByPack["Mewtwo"][cardData.Rarity] = 0;
                         }
-                        unownedByPackMew["Mewtwo"][cardData.Rarity]++;
+                        unownedByPack["Mewtwo"][cardData.Rarity]++;
                         // Substring(3) drops the "A1 " prefix, so "A1 001" is listed as [001].
                         PackCardDetails["Mewtwo"].Add($"[{cardData.CardID.Substring(3)}] {cardData.CardName} {cardData.Rarity}");
                     }
                     else if (cardData.Pack == "Pikachu")
                     {
                         pikachuCards ++;
-                        if (!unownedByPackMew["Pikachu"].ContainsKey(cardData.Rarity))
+                        if (!unownedByPack["Pikachu"].ContainsKey(cardData.Rarity))
                         {
-                            unownedByPackMew["Pikachu"][cardData.Rarity] = 0;
+                            unownedByPack["Pikachu"][cardData.Rarity] = 0;
                         }
-                        unownedByPackMew["Pikachu"][cardData.Rarity]++;
+                        unownedByPack["Pikachu"][cardData.Rarity]++;
                         PackCardDetails["Pikachu"].Add($"[{cardData.CardID.Substring(3)}] {cardData.CardName} {cardData.Rarity}");
                     }
                     else if (cardData.Pack == "Charizard")
                     {
                         charizardCards ++;
-                        if (!unownedByPackMew["Charizard"].ContainsKey(cardData.Rarity))
+                        if (!unownedByPack["Charizard"].ContainsKey(cardData.Rarity))
                         {
-                            unownedByPackMew["Charizard"][cardData.Rarity] = 0;
+                            unownedByPack["Charizard"][cardData.Rarity] = 0;
                         }
-                        unownedByPackMew["Charizard"][cardData.Rarity]++;
+                        unownedByPack["Charizard"][cardData.Rarity]++;
                         PackCardDetails["Charizard"].Add($"[{cardData.CardID.Substring(3)}] {cardData.CardName} {cardData.Rarity}");
                     }
                     else if (cardData.Pack == "All")
                     {
                         allCards ++;
-                        if (!unownedByPackMew["All"].ContainsKey(cardData.Rarity))
+                        if (!unownedByPack["All"].ContainsKey(cardData.Rarity))
                         {
-                            unownedByPackMew["All"][cardData.Rarity] = 0;
+                            unownedByPack["All"][cardData.Rarity] = 0;
                         }
-                        unownedByPackMew["All"][cardData.Rarity]++;
+                        unownedByPack["All"][cardData.Rarity]++;
                         PackCardDetails["All"].Add($"[{cardData.CardID.Substring(3)}] {cardData.CardName} {cardData.Rarity}");
                     }
 
@@ -229,9 +229,9 @@ namespace PTCGP.Pages
                     }
                 }
             }
-            int kantoNotOwned = 0;
-            bool foundUnownedMew = false;
-            bool foundUnownedTrainer = false;
+            int kantoOwned = 0;
+            bool foundOwnedMewOrTrainer = false;
+            bool foundUnownedMewOrTrainer = false;
 
 
             foreach (var card in Cards.Where(c => !c.IsOwned))
@@ -258,13 +258,13 @@ namespace PTCGP.Pages
                         };
                         if (isMewOrTrainer)
                         {
-                            if(foundUnownedTrainer)
+                            if(foundUnownedMewOrTrainer)
                             {
                                 continue;
                             }
                             else
                             {
-                                foundUnownedTrainer = true;
+                                foundUnownedMewOrTrainer = true;
                             }
                         }
                         // Divide the non-owned cards into three categories based on the KantoMew flag (for calculations relevant to Mew)
@@ -290,9 +290,8 @@ namespace PTCGP.Pages
                     if (!string.IsNullOrWhiteSpace(cardData.KantoMew) &&
                         cardData.KantoMew.Trim().Equals("Yes", StringComparison.OrdinalIgnoreCase))
                     {
-                        // Among owned Kanto cards, A1 206 to 208 add at most one to kantoNotOwned.
-                        // So this counter is a count of owned Kanto cards on a scale of 150, where
-                        // those three count as one.
+                        // Among owned Kanto cards, A1 206 to 208 add at most one to kantoOwned, so
+                        // the count is on a scale of 150, where those three count as one.
                         bool isMewOrTrainer = cardData.CardID switch
                         {
                             "A1 206" => true,
@@ -302,15 +301,15 @@ namespace PTCGP.Pages
                         };
                         if (isMewOrTrainer)
                         {
-                            if(!foundUnownedMew)
+                            if(!foundOwnedMewOrTrainer)
                             {
-                                foundUnownedMew = true;
-                                kantoNotOwned++;
+                                foundOwnedMewOrTrainer = true;
+                                kantoOwned++;
                             }
                         }
                         else
                         {
-                            kantoNotOwned++;
+                            kantoOwned++;
                         }
                     }
                 }
@@ -327,7 +326,7 @@ namespace PTCGP.Pages
             // The owned total starts from 285 unless all 150 Kanto entries are owned, and then it
             // starts from 286. For example, with every card owned and all pack counters at zero,
             // this shows 286/286. In every other case the most it can show is 285/286.
-            if (kantoNotOwned==150)
+            if (kantoOwned==150)
             {
                 CardCount = $"Total Cards Owned: {286 - mewtwoCards - pikachuCards - charizardCards - allCards}/286 ({((286.0 - mewtwoCards - pikachuCards - charizardCards - allCards) / 286.0) * 100:F2}%)"; 
             }
@@ -339,7 +338,7 @@ namespace PTCGP.Pages
             DiamondCardCount = $"Diamond Cards (♢) Owned: {totalByRarity.Where(r => r.Key.Contains("♢")).Sum(r => r.Value) - diamondCards}/{totalByRarity.Where(r => r.Key.Contains("♢")).Sum(r => r.Value)} ({(totalByRarity.Where(r => r.Key.Contains("♢")).Sum(r => r.Value) - diamondCards) / (double)totalByRarity.Where(r => r.Key.Contains("♢")).Sum(r => r.Value) * 100:F2}%)";
             StarCardCount = $"Star Cards (☆, ♛) Owned: {totalByRarity.Where(r => r.Key.Contains("☆") || r.Key == "♛").Sum(r => r.Value) - starCards}/{totalByRarity.Where(r => r.Key.Contains("☆") || r.Key == "♛").Sum(r => r.Value)} ({(totalByRarity.Where(r => r.Key.Contains("☆") || r.Key == "♛").Sum(r => r.Value) - starCards) / (double)totalByRarity.Where(r => r.Key.Contains("☆") || r.Key == "♛").Sum(r => r.Value) * 100:F2}%)";
             // The divisor 150 is fixed, and A1 206 to 208 fill only one of those places.
-            KantoMewCardCount = $"Kanto Cards Owned (for Mew): {kantoNotOwned}/150 ({kantoNotOwned / 150.0 * 100:F2}%)";
+            KantoMewCardCount = $"Kanto Cards Owned (for Mew): {kantoOwned}/150 ({kantoOwned / 150.0 * 100:F2}%)";
 
             // Calculate once to determine the packs we need to open based on cards we don't own
             var rarityRates = new Dictionary<string, double[]>
@@ -356,7 +355,7 @@ namespace PTCGP.Pages
 
             // Each candidate pack's pool is its own cards plus the "All" cards. The Kanto variant
             // also adds the "Kanto" cards.
-            string bestPackResult = GetBestPack(rarityRates, unownedByPackMew, CardDataFromJson, "GeneticApex");
+            string bestPackResult = GetBestPack(rarityRates, unownedByPack, CardDataFromJson, "GeneticApex");
             // When the player owns all of the cards
             if (bestPackResult.Contains("<br>0.00%"))
             {
