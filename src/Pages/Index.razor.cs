@@ -7,10 +7,8 @@ using System.Collections.Generic;
 using System;
 using PTCGP.Models;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 using System.Linq;
 using Microsoft.JSInterop;
-using System.Resources;
 
 namespace PTCGP.Pages
 {
@@ -238,7 +236,7 @@ namespace PTCGP.Pages
             {
                 // Fetch card data to check for KantoMew flag
                 var cardData = CardDataFromJson.FirstOrDefault(data =>
-                    data.CardID.Equals(card.DisplayName, StringComparison.Ordinal) == true);
+                    data.CardID.Equals(card.DisplayName, StringComparison.Ordinal));
 
                 if (cardData != null)
                 {
@@ -282,7 +280,7 @@ namespace PTCGP.Pages
             {
                 // Fetch card data to check for KantoMew flag
                 var cardData = CardDataFromJson.FirstOrDefault(data =>
-                    data.CardID.Equals(card.DisplayName, StringComparison.Ordinal) == true);
+                    data.CardID.Equals(card.DisplayName, StringComparison.Ordinal));
 
                 if (cardData != null)
                 {
